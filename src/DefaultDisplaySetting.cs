@@ -13,9 +13,9 @@ namespace MelviRix.Power.Base
 
         private DefaultDisplaySetting()
         {
-            // The path is the application base directory plus a relative part; a missing file
-            // leaves an empty group list rather than failing.
-            var fullpath = AppDomain.CurrentDomain.BaseDirectory + @"\Default\DisplaySetting.json";
+            // The path is the application base directory plus Default/DisplaySetting.json; a missing
+            // file leaves an empty group list rather than failing.
+            var fullpath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Default", "DisplaySetting.json");
             if (File.Exists(fullpath))
             {
                 StreamReader sr = File.OpenText(fullpath);

@@ -101,6 +101,39 @@ namespace MelviRix.Power.Base
 		public void SetSourseData(bool isFirst, long startNo, int dataNum, ElementDataSourse lastDataSourse, List<double> voltageList, List<double> currentList, ProjectElementSetting element, AnalyzeParam param, double providerInterval)
 		{
 			int eleNo = element.EleNo;
+			int sampRate = (int)Math.Round(1 / providerInterval);
+			if (!isFirst && lastDataSourse != null)
+			{
+				// Copies share FreqHis, so Freq keeps averaging across blocks.
+				this.UDataSourse = lastDataSourse.UDataSourse.Copy();
+				this.IDataSourse = lastDataSourse.IDataSourse.Copy();
+			}
+			int cutOff = element.IsFreqFilterOn ? element.FreqFilter : 0;
+			this.UDataSourse.FreqCutoff = cutOff;
+			this.IDataSourse.FreqCutoff = cutOff;
+			this.UDataSourse.CalcFreqIns(element.IsFreqDCOff, element.URealRange, cutOff, sampRate, voltageList, isFirst);
+			this.IDataSourse.CalcFreqIns(element.IsFreqDCOff, element.IRealRange, cutOff, sampRate, currentList, isFirst);
+			this.UDataSourse.CalcCycleInfo(param.IecFreqMode, startNo, param.IsIECMode, param.AnalyzeInterval, dataNum);
+			this.IDataSourse.CalcCycleInfo(param.IecFreqMode, startNo, param.IsIECMode, param.AnalyzeInterval, dataNum);
+			this.AnalyzeStartDataNo = startNo;
+			// Synchronization numbers the source as CommonFunc.ExtractSynchronization reads it: 0 is
+			// U1, odd i is U((i+1)/2), even i is I(i/2). A source on another element is set by the
+			// caller, which holds that element, through SetSynchronization and SetHarmSynchronization.
+			int syncEleNo = element.Synchronization == 0 ? 1 : (element.Synchronization + 1) / 2;
+			bool isSyncI = element.Synchronization > 0 && element.Synchronization % 2 == 0;
+			ChannelDataSourse synChannel = syncEleNo == eleNo && isSyncI ? this.IDataSourse : this.UDataSourse;
+			if (syncEleNo == eleNo)
+			{
+				this.SetSynchronization(synChannel);
+				this.SetHarmSynchronization(synChannel);
+			}
+			this.PeriodWaveData = new PeriodWaveDataModel
+			{
+				ElementNo = eleNo,
+				UList = voltageList,
+				IList = currentList,
+				MidZeroPointNo = startNo + synChannel.ZeroPoints[synChannel.ZeroPointsCnt / 2]
+			};
 		}
 
 		public void SetSynchronization(ChannelDataSourse synChannel)

@@ -327,15 +327,15 @@ namespace MelviRix.Power.Base
 						// Minutes above 59 carry one hour; only a single carry, so 130 becomes 70,
 						// not 2:10.
 						this.inteHour++;
+						// Subtracted before the cap check, so a carry into the 10000 cap leaves
+						// minutes at 0.
+						this.inteMinute -= 60;
 						if (this.inteHour > 9999)
 						{
 							this.inteHour = 10000;
 							this.inteMinute = 0;
 							this.inteSecond = 0;
 						}
-						// Runs after the clamp too, so a carry into the 10000 cap leaves minutes
-						// at -60.
-						this.inteMinute -= 60;
 					}
 					this.OnPropertyChanged("InteHour");
 					this.OnPropertyChanged("InteMinute");
@@ -365,13 +365,13 @@ namespace MelviRix.Power.Base
 					if (this.inteMinute > 59)
 					{
 						this.inteHour++;
+						this.inteMinute -= 60;
 						if (this.inteHour > 9999)
 						{
 							this.inteHour = 10000;
 							this.inteMinute = 0;
 							this.inteSecond = 0;
 						}
-						this.inteMinute -= 60;
 					}
 					this.OnPropertyChanged("InteHour");
 					this.OnPropertyChanged("InteMinute");

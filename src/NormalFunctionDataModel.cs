@@ -339,12 +339,13 @@ namespace MelviRix.Power.Base
             }
             set
             {
-                // The lower bound of 1 is tested before the start, so with a start of 14 a request
-                // of 0 yields 14, not 1. The end can never fall below the current start.
-                if (value < 1) {
-                    ipwhce = 1;
-                } else if (value < ipwhcs) {
+                // The start is tested before the lower bound of 1, as in IPOHCEnd, so with a start
+                // of 14 a request of 0 yields 14, not 1. The end can never fall below the current
+                // start.
+                if (value < ipwhcs) {
                     ipwhce = ipwhcs;
+                } else if (value < 1) {
+                    ipwhce = 1;
                 } else {
                     ipwhce = value;
                 }
