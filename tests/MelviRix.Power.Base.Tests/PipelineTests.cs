@@ -14,10 +14,10 @@ namespace MelviRix.Power.Base.Tests
     /// </summary>
     public class PipelineTests
     {
-        private static StandInDataProvider Provider(int count, int firstNo = 0)
+        private static StandInDataProvider Provider(int count)
         {
             StandInDataProvider provider = new StandInDataProvider(0.00001, "1:U", "1:I");
-            Acquire(provider, firstNo, count);
+            Acquire(provider, 0, count);
             return provider;
         }
 
