@@ -657,12 +657,12 @@ namespace MelviRix.Power.Base
 
         public static string GetAppDataFolder()
         {
-            return Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\" + CommonParams.settingFileSubFolder;
+            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), CommonParams.settingFileSubFolder);
         }
 
         public static string GetReportInfoFilePath()
         {
-            return GetAppDataFolder() + "\\" + CommonParams.reportInfoFileName;
+            return Path.Combine(GetAppDataFolder(), CommonParams.reportInfoFileName);
         }
 
         /// <summary>

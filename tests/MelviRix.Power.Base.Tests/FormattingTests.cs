@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using MelviRix.Data.Core;
 using MelviRix.Osci;
 using MelviRix.Power.Base;
@@ -99,9 +100,8 @@ namespace MelviRix.Power.Base.Tests
             Assert.Equal("IEC61000-3-2(Ed5)", CommonFunc.GetSpecialTestTypeName(TestTypes.IEC6100032));
             Assert.Equal("投切测试", CommonFunc.GetSpecialTestTypeName(TestTypes.CurrentSwitch));
             Assert.Equal("", CommonFunc.GetSpecialTestTypeName((TestTypes)99));
-            Assert.StartsWith(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), CommonFunc.GetAppDataFolder());
-            Assert.EndsWith(CommonParams.settingFileSubFolder, CommonFunc.GetAppDataFolder());
-            Assert.Equal(CommonFunc.GetAppDataFolder() + "\\" + CommonParams.reportInfoFileName, CommonFunc.GetReportInfoFilePath());
+            Assert.Equal(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), CommonParams.settingFileSubFolder), CommonFunc.GetAppDataFolder());
+            Assert.Equal(CommonFunc.GetAppDataFolder(), Path.GetDirectoryName(CommonFunc.GetReportInfoFilePath()));
         }
     }
 }
