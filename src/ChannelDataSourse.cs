@@ -156,11 +156,12 @@ namespace MelviRix.Power.Base
 					this.FreqHis.RemoveAt(0);
 				}
 				this.FreqHis.Add(freqVal);
-				// Fewer than three crossings is too few for a cycle; the crossing list is left as
-				// it was.
+				// Fewer than three crossings is too few for a cycle; the crossing list is emptied so
+				// that no crossing of an earlier block is taken for one of this block.
 				if (num < 3)
 				{
 					this.MaxFreq = 1500;
+					this.ZeroPointsCnt = 0;
 					return;
 				}
 				// Capacity hint set to 1.4 times the measured frequency, e.g. 50 Hz gives 70.
@@ -180,6 +181,11 @@ namespace MelviRix.Power.Base
 						}
 					}
 				}
+				// ZeroPoints grows to hold every kept crossing.
+				if (this.ZeroPoints.Length < list.Count)
+				{
+					this.ZeroPoints = new long[list.Count];
+				}
 				bool flag = false;
 				// The first kept crossing must have the required edge direction; otherwise it is
 				// skipped so that even indices stay the same kind of edge.
@@ -193,8 +199,6 @@ namespace MelviRix.Power.Base
 					this.ZeroPointsCnt = list.Count;
 					for (int j = 0; j < this.ZeroPointsCnt; j++)
 					{
-						// ZeroPoints is only 2*MaxFreq+2 long from construction, so more crossings
-						// than that throw, and the exception is swallowed.
 						this.ZeroPoints[j] = list[j];
 					}
 				}
@@ -215,6 +219,8 @@ namespace MelviRix.Power.Base
 
 		public void CalcCycleInfo(IECFreqModes iecMode, long startNo, bool isIECMode, int analyzeInterval, int analyzerDataNum)
 		{
+			// Two or fewer crossings give no cycle start, so none of an earlier block is kept.
+			this.StartPointsCnt = 0;
 			if (this.ZeroPointsCnt > 2)
 			{
 				// Even-indexed crossings are cycle starts: 7 crossings give 4 starts.
@@ -246,8 +252,7 @@ namespace MelviRix.Power.Base
 		}
 
 		/// <summary>
-		/// FreqHis is shared with the copy, not cloned; the arrays are copied into fresh
-		/// default-sized arrays, which must be large enough.
+		/// FreqHis is shared with the copy, not cloned; the arrays are cloned at their own length.
 		/// </summary>
 		public ChannelDataSourse Copy()
 		{
@@ -264,15 +269,15 @@ namespace MelviRix.Power.Base
 				FirstZeroPointStatus = this.FirstZeroPointStatus,
 				NullVal = this.NullVal
 			};
-			Array.Copy(this.StartPoints, result.StartPoints, this.StartPoints.Length);
-			Array.Copy(this.ZeroPoints, result.ZeroPoints, this.ZeroPoints.Length);
+			result.StartPoints = (long[])this.StartPoints.Clone();
+			result.ZeroPoints = (long[])this.ZeroPoints.Clone();
 			return result;
 		}
 
 		private List<double> Filter(List<double> inList, int sampleRate, int cutOff, ref FilterConnectInfo filterInfo)
 		{
 			double[] array = new double[inList.Count];
-			PQAnalyzerProxy.IirFilter(inList.ToArray(), inList.Count, sampleRate, 0, (uint)cutOff, 0u, array, filterInfo.w[0], filterInfo.w[1], filterInfo.x[0], filterInfo.x[0]);
+			PQAnalyzerProxy.IirFilter(inList.ToArray(), inList.Count, sampleRate, 0, (uint)cutOff, 0u, array, filterInfo.w[0], filterInfo.w[1], filterInfo.x[0], filterInfo.x[1]);
 			return array.ToList();
 		}
 

@@ -134,6 +134,31 @@ namespace MelviRix.Power.Base.Tests
             Assert.Equal(new[] { 1010L, 31009L, 0L }, new[] { normal.StartDataNo, normal.EndDataNo, normal.HarmEndNo });
             Assert.Equal(new[] { 1005L, 21004L, 0L }, new[] { iec.StartDataNo, iec.EndDataNo, iec.HarmEndNo });
             Assert.Equal(0L, shortInterval.HarmEndNo);
+
+            // A dropout, or a block whose three crossings start falling, keeps no cycle of the block before.
+            foreach (List<double> block in new[] { Signals.Sine(50.0, 0.0, 0.0, 0, 30000, offset: 5.0), Signals.Sine(50.0, 325.0, 0.3, 0, 3400) })
+            {
+                ChannelDataSourse last = Channel(Signals.Sine(50.0, 325.0, 0.0, 0, 30000));
+                last.CalcCycleInfo(IECFreqModes.Freq50Hz, 1000, true, 1000, 30000);
+                ChannelDataSourse next = last.Copy();
+                next.CalcFreqIns(false, 600.0, 0, 100000, block);
+                next.CalcCycleInfo(IECFreqModes.Freq50Hz, 1000, true, 1000, 30000);
+                Assert.Equal(new[] { 0, 1005L, 21004L, 0L }, new[] { next.StartPointsCnt, next.StartDataNo, next.EndDataNo, next.HarmEndNo });
+            }
+        }
+
+        [Fact]
+        public void EveryCrossingOfALongFastBlockIsKeptAndCopied()
+        {
+            // 1 kHz over 2 s: 3999 crossings from the first rising one at sample 96, more than a new
+            // channel's arrays hold.
+            ChannelDataSourse channel = Channel(Signals.Sine(1000.0, 325.0, 0.3, 0, 200000)).Copy();
+            channel.CalcCycleInfo(IECFreqModes.Freq50Hz, 0, false, 1000, 200000);
+
+            Assert.Equal(3999, channel.ZeroPointsCnt);
+            Assert.Equal(199996L, channel.ZeroPoints[3998]);
+            Assert.Equal(new[] { 2000L, 199995L }, new[] { (long)channel.StartPointsCnt, channel.EndDataNo });
+            Assert.Equal(channel.StartPoints, channel.Copy().StartPoints);
         }
 
         [Fact]
