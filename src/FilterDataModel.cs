@@ -64,49 +64,55 @@ namespace MelviRix.Power.Base
          //データリストを返す
         public List<double> GetCalcDataList(FilterType type, int tagIndex, long startNo, int dataNum)
         {
-            List<double> list = new List<double>();
-            // Absolute data numbers become list indexes by subtracting OriginNo, so after
-            // RemoveOldData the same number maps to a smaller index.
-            int start = (int)(startNo - OriginNo);
-
-            switch (type)
+            lock (lockObject)
             {
-                case FilterType.Line:
-                    list = LineLists.GetCalcDataList(tagIndex, start, dataNum);
-                    break;
-                case FilterType.Freq:
-                    list = FreqLists.GetCalcDataList(tagIndex, start, dataNum);
-                    break;
-                case FilterType.Harm:
-                    list = HarmLists.GetCalcDataList(tagIndex, start, dataNum);
-                    break;
-            }
+                List<double> list = new List<double>();
+                // Absolute data numbers become list indexes by subtracting OriginNo, so after
+                // RemoveOldData the same number maps to a smaller index.
+                int start = (int)(startNo - OriginNo);
 
-            return list;
+                switch (type)
+                {
+                    case FilterType.Line:
+                        list = LineLists.GetCalcDataList(tagIndex, start, dataNum);
+                        break;
+                    case FilterType.Freq:
+                        list = FreqLists.GetCalcDataList(tagIndex, start, dataNum);
+                        break;
+                    case FilterType.Harm:
+                        list = HarmLists.GetCalcDataList(tagIndex, start, dataNum);
+                        break;
+                }
+
+                return list;
+            }
         }
 
 
         public double GetCalcData(FilterType type, int tagIndex, long dataNo)
         {
-            double val = double.NaN;
-            // Reads past the filtered data return NaN rather than throwing; an index below
-            // OriginNo is not caught here.
-            int no = (int)(dataNo - OriginNo);
-
-            switch (type)
+            lock (lockObject)
             {
-                case FilterType.Line:
-                    val = LineLists.GetCalcData(tagIndex, no);
-                    break;
-                case FilterType.Freq:
-                    val = FreqLists.GetCalcData(tagIndex, no);
-                    break;
-                case FilterType.Harm:
-                    val = HarmLists.GetCalcData(tagIndex, no);
-                    break;
-            }
+                double val = double.NaN;
+                // Reads past the filtered data return NaN rather than throwing; an index below
+                // OriginNo is not caught here.
+                int no = (int)(dataNo - OriginNo);
 
-            return val;
+                switch (type)
+                {
+                    case FilterType.Line:
+                        val = LineLists.GetCalcData(tagIndex, no);
+                        break;
+                    case FilterType.Freq:
+                        val = FreqLists.GetCalcData(tagIndex, no);
+                        break;
+                    case FilterType.Harm:
+                        val = HarmLists.GetCalcData(tagIndex, no);
+                        break;
+                }
+
+                return val;
+            }
         }
 
         public void AppendData()
@@ -256,8 +262,8 @@ namespace MelviRix.Power.Base
             {
                 fi.Directory.Create();
             }
-            FileStream fs = new FileStream(fullPath, FileMode.Create, FileAccess.Write);
-            StreamWriter sw = new StreamWriter(fs, Encoding.UTF8);
+            using FileStream fs = new FileStream(fullPath, FileMode.Create, FileAccess.Write);
+            using StreamWriter sw = new StreamWriter(fs, Encoding.UTF8);
             for (int i = 0; i < array.Length; i++)
             {
                 string str = array[i].ToString();

@@ -50,8 +50,8 @@ namespace MelviRix.Power.Base
         }
 
         /// <summary>
-        /// Resizes every array to the provider's TagNum and clears readiness. Call it again if the
-        /// tag count changes.
+        /// Resizes every array to the provider's TagNum, clears readiness and reads again from
+        /// sample 0. Call it again if the tag count changes.
         /// </summary>
         public void Setup(IDataProvider provider)
         {
@@ -68,6 +68,7 @@ namespace MelviRix.Power.Base
             }
             IsReady = false;
             IsNullOn = false;
+            NextNo = 0;
         }
 
         /// <summary>

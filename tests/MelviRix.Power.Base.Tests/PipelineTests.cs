@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using MelviRix.Data.Core;
 using MelviRix.Power.Base;
 using Xunit;
@@ -57,6 +58,14 @@ namespace MelviRix.Power.Base.Tests
                 filter.AppendData();
                 Assert.Equal(0.0, filter.GetCalcData(FilterType.Line, 1, 1000000), 9);
                 Assert.Equal(325.0, filter.GetCalcData(FilterType.Harm, 0, 510), 9);
+
+                // A new device that has acquired fewer samples than the last one is calibrated from its start.
+                StandInDataProvider other = new StandInDataProvider(0.00001, "2:U");
+                other.Acquire(0, Enumerable.Repeat(2.0, 1000050));
+                manager.Setup(other);
+                manager.PreparNULLData();
+                Assert.True(manager.IsReady);
+                Assert.Equal(2.0, manager.NullData[0], 9);
             }
             finally
             {
@@ -94,6 +103,39 @@ namespace MelviRix.Power.Base.Tests
             Assert.Equal(10, filter.GetCalcDataList(FilterType.Line, 0, 39990, 20).Count);
             Assert.Empty(filter.GetCalcDataList(FilterType.Line, 0, 40000, 20));
             Assert.True(double.IsNaN(filter.GetCalcData(FilterType.Line, 0, 40000)));
+        }
+
+        [Fact]
+        public void ReadsWhileAnotherThreadAppendsAndRemovesGetTheSampleOfTheirNumber()
+        {
+            FilterDataModel filter = FilterDataModel.Instance;
+            StandInDataProvider provider = new StandInDataProvider(0.00001, "1:U", "1:I");
+            filter.Init(provider, new List<int> { 0 }, new List<int> { 0 }, new List<int> { 0 });
+            // The samples are their own numbers, and the last 20 blocks are kept.
+            Task acquisition = Task.Run(() =>
+            {
+                for (int no = 0; no < 300000; no += 1000)
+                {
+                    provider.Acquire(0, Enumerable.Range(no, 1000).Select(i => (double)i));
+                    provider.Acquire(1, Enumerable.Range(no, 1000).Select(i => (double)i));
+                    filter.AppendData();
+                    filter.RemoveOldData(Math.Max(0, no - 20000));
+                }
+            });
+            while (!acquisition.IsCompleted)
+            {
+                long no = filter.NextNo - 1;
+                try
+                {
+                    Assert.Equal(no, filter.GetCalcData(FilterType.Line, 0, no));
+                    Assert.Equal(new List<double> { no }, filter.GetCalcDataList(FilterType.Harm, 1, no, 1));
+                }
+                catch (ArgumentOutOfRangeException) when (no < 0 || filter.OriginNo > no)
+                {
+                    // The sample was removed before this thread got to read it.
+                }
+            }
+            acquisition.Wait();
         }
 
         [Fact]
