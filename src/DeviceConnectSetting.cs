@@ -95,6 +95,9 @@ namespace MelviRix.Power.Base
             ret.UserName = this.UserName;
             ret.UserId = this.UserId;
             ret.Password = this.Password;
+            ret.DevModel = this.DevModel;
+            ret.FirmVersion = this.FirmVersion;
+            ret.SerialNo = this.SerialNo;
             return ret;
         }
 
