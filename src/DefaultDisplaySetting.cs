@@ -18,7 +18,7 @@ namespace MelviRix.Power.Base
             var fullpath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Default", "DisplaySetting.json");
             if (File.Exists(fullpath))
             {
-                StreamReader sr = File.OpenText(fullpath);
+                using StreamReader sr = File.OpenText(fullpath);
                 string text = sr.ReadToEnd();
                 // A file holding only "null" deserializes to null, so GroupList can be null even
                 // when the file exists.

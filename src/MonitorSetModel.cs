@@ -146,6 +146,7 @@ namespace MelviRix.Power.Base
 			{
 				this.phaseSystem = value;
 				this.OnPropertyChanged("PhaseSystem");
+				this.OnPropertyChanged("PhaseStr");
 				this.OnPropertyChanged("RatedI");
 				this.OnPropertyChanged("RatedIStr");
 			}

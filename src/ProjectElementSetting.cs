@@ -5,6 +5,7 @@ namespace MelviRix.Power.Base
 	/// <summary>
 	/// Configuration for one measurement element: channels, ranges, ratios, filters and wiring.
 	/// </summary>
+	[DataContract]
 	public class ProjectElementSetting
 	{
 		[DataMember]
@@ -15,8 +16,8 @@ namespace MelviRix.Power.Base
 		}
 
 		/// <summary>
-		/// Module and SerialNo have no DataMember, so they are not serialized and reset to empty on
-		/// load.
+		/// Module and SerialNo have no DataMember, so they are not serialized; a load leaves them
+		/// empty, or null where the data-contract serializer skips the constructor.
 		/// </summary>
 		public string Module
 		{

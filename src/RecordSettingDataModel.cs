@@ -28,6 +28,8 @@ namespace MelviRix.Power.Base
 			{
 				this.monitorInterval = value;
 				this.OnPropertyChanged("MonitorInterval");
+				// The record interval setter clamps it again to the new monitor interval.
+				this.RecordInterval = this.recordInterval;
 			}
 		}
 
