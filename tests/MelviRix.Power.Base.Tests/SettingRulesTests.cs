@@ -107,14 +107,14 @@ namespace MelviRix.Power.Base.Tests
         [Fact]
         public void DeviceConnectSettingCloneComparesEqualUntilAFieldChanges()
         {
-            DeviceConnectSetting setting = new DeviceConnectSetting { HostName = "localhost", PortNo = 5025, Password = "pw", DevModel = "DL850E", FirmVersion = "2.1", SerialNo = "90" };
+            DeviceConnectSetting setting = new DeviceConnectSetting { HostName = "localhost", PortNo = 5025, Password = "pw", DevModel = "MX-8", FirmVersion = "2.1", SerialNo = "90" };
             DeviceConnectSetting clone = setting.Clone();
 
             Assert.True(setting.CompareTo(clone));
             Assert.Equal("2.1", clone.FirmVersion);
             clone.PortNo = 5026;
             Assert.False(setting.CompareTo(clone));
-            Assert.False(setting.CompareTo(new DeviceConnectSetting { HostName = "localhost", PortNo = 5025, Password = "pw", DevModel = "DL850E", SerialNo = "91" }));
+            Assert.False(setting.CompareTo(new DeviceConnectSetting { HostName = "localhost", PortNo = 5025, Password = "pw", DevModel = "MX-8", SerialNo = "91" }));
         }
 
         [Fact]
