@@ -50,12 +50,10 @@ namespace MelviRix.Power.Base
 					// Average over the last readings, ignoring NaN; NaN when none are valid.
 					if (this.FreqHis != null && this.FreqHis.Count > 0)
 					{
-						List<double> list = (from c in this.FreqHis
-						where !double.IsNaN(c)
-						select c).ToList();
-						if (list != null && list.Count > 0)
+						List<double> validFreqs = this.FreqHis.Where(c => !double.IsNaN(c)).ToList();
+						if (validFreqs.Count > 0)
 						{
-							return this.FreqHis.Where((double c) => !double.IsNaN(c)).Average();
+							return validFreqs.Average();
 						}
 						return double.NaN;
 					}
@@ -143,12 +141,12 @@ namespace MelviRix.Power.Base
 			{
 				// Crossing buffer sized for the native call; it must hold every crossing the proxy
 				// may return.
-				long[] array = new long[20002];
+				long[] crossings = new long[20002];
 				double[] data = dataIn.ToArray();
 				double freqVal = 0.0;
-				int num = 0;
+				int crossingCnt = 0;
 				ushort freqStatus = 0;
-				PQAnalyzerProxy.CalcFreq(isFirstZero, isDcOff, range, (uint)sampRate, data, (uint)data.Length, array, ref freqVal, ref num, ref freqStatus);
+				PQAnalyzerProxy.CalcFreq(isFirstZero, isDcOff, range, (uint)sampRate, data, (uint)data.Length, crossings, ref freqVal, ref crossingCnt, ref freqStatus);
 				this.FreqIns = freqVal;
 				if (this.FreqHis.Count > 0)
 				{
@@ -158,7 +156,7 @@ namespace MelviRix.Power.Base
 				this.FreqHis.Add(freqVal);
 				// Fewer than three crossings is too few for a cycle; the crossing list is emptied so
 				// that no crossing of an earlier block is taken for one of this block.
-				if (num < 3)
+				if (crossingCnt < 3)
 				{
 					this.MaxFreq = 1500;
 					this.ZeroPointsCnt = 0;
@@ -167,48 +165,43 @@ namespace MelviRix.Power.Base
 				// Capacity hint set to 1.4 times the measured frequency, e.g. 50 Hz gives 70.
 				this.MaxFreq = (int)Math.Round(freqVal * 1.4);
 				// Crossings before this offset are discarded and the rest shifted back by it.
-				int num2 = CommonFunc.PhiBack5(100000, freqVal, this.FreqCutoff);
-				List<long> list = new List<long>();
-				int num3 = -1;
-				for (int i = 0; i < num; i++)
+				int filterDelay = CommonFunc.PhiBack5(100000, freqVal, this.FreqCutoff);
+				List<long> keptPoints = new List<long>();
+				int firstKeptIndex = -1;
+				for (int i = 0; i < crossingCnt; i++)
 				{
-					if (array[i] >= num2)
+					if (crossings[i] >= filterDelay)
 					{
-						list.Add(array[i] - num2);
-						if (num3 < 0)
+						keptPoints.Add(crossings[i] - filterDelay);
+						if (firstKeptIndex < 0)
 						{
-							num3 = i;
+							firstKeptIndex = i;
 						}
 					}
 				}
 				// ZeroPoints grows to hold every kept crossing.
-				if (this.ZeroPoints.Length < list.Count)
+				if (this.ZeroPoints.Length < keptPoints.Count)
 				{
-					this.ZeroPoints = new long[list.Count];
+					this.ZeroPoints = new long[keptPoints.Count];
 				}
-				bool flag = false;
 				// The first kept crossing must have the required edge direction; otherwise it is
 				// skipped so that even indices stay the same kind of edge.
-				if ((freqStatus == 1 && num3 % 2 == 0) || (freqStatus == 2 && num3 % 2 == 1))
-				{
-					flag = true;
-				}
-				if (flag)
+				if ((freqStatus == 1 && firstKeptIndex % 2 == 0) || (freqStatus == 2 && firstKeptIndex % 2 == 1))
 				{
 					this.FirstZeroPointStatus = 1;
-					this.ZeroPointsCnt = list.Count;
+					this.ZeroPointsCnt = keptPoints.Count;
 					for (int j = 0; j < this.ZeroPointsCnt; j++)
 					{
-						this.ZeroPoints[j] = list[j];
+						this.ZeroPoints[j] = keptPoints[j];
 					}
 				}
 				else
 				{
 					this.FirstZeroPointStatus = 1;
-					this.ZeroPointsCnt = list.Count - 1;
+					this.ZeroPointsCnt = keptPoints.Count - 1;
 					for (int k = 0; k < this.ZeroPointsCnt; k++)
 					{
-						this.ZeroPoints[k] = list[k + 1];
+						this.ZeroPoints[k] = keptPoints[k + 1];
 					}
 				}
 			}
@@ -276,9 +269,9 @@ namespace MelviRix.Power.Base
 
 		private List<double> Filter(List<double> inList, int sampleRate, int cutOff, ref FilterConnectInfo filterInfo)
 		{
-			double[] array = new double[inList.Count];
-			PQAnalyzerProxy.IirFilter(inList.ToArray(), inList.Count, sampleRate, 0, (uint)cutOff, 0u, array, filterInfo.w[0], filterInfo.w[1], filterInfo.x[0], filterInfo.x[1]);
-			return array.ToList();
+			double[] outData = new double[inList.Count];
+			PQAnalyzerProxy.IirFilter(inList.ToArray(), inList.Count, sampleRate, 0, (uint)cutOff, 0u, outData, filterInfo.w[0], filterInfo.w[1], filterInfo.x[0], filterInfo.x[1]);
+			return outData.ToList();
 		}
 
 		private void calcEndPointWithIECMode(IECFreqModes iecMode, long startNo, int analyzerDataNum)
@@ -287,32 +280,32 @@ namespace MelviRix.Power.Base
 			{
 				// IEC windows use 10 cycles at 50 Hz and 12 at 60 Hz, so a 50 Hz signal ends at
 				// the 11th cycle start minus one.
-				double num = Math.Round(this.Freq, 1);
-				int num2 = 0;
-				if (iecMode == IECFreqModes.Freq50Hz && num >= 42.5 && num <= 57.5)
+				double freq = Math.Round(this.Freq, 1);
+				int cycleCnt = 0;
+				if (iecMode == IECFreqModes.Freq50Hz && freq >= 42.5 && freq <= 57.5)
 				{
-					num2 = 10;
+					cycleCnt = 10;
 				}
-				else if (iecMode == IECFreqModes.Freq60Hz && num >= 51.0 && num <= 69.0)
+				else if (iecMode == IECFreqModes.Freq60Hz && freq >= 51.0 && freq <= 69.0)
 				{
-					num2 = 12;
+					cycleCnt = 12;
 				}
 				else if (iecMode == IECFreqModes.Freq50Hz60Hz)
 				{
-					if (num >= 42.5 && num < 55.0)
+					if (freq >= 42.5 && freq < 55.0)
 					{
-						num2 = 10;
+						cycleCnt = 10;
 					}
-					if (num >= 55.0 && num < 69.0)
+					if (freq >= 55.0 && freq < 69.0)
 					{
-						num2 = 12;
+						cycleCnt = 12;
 					}
 				}
 				// Too few cycles, or a frequency outside the band, falls back to a fixed
 				// 20000-sample span with no harmonic window.
-				if (num2 != 0 && num2 < this.StartPointsCnt)
+				if (cycleCnt != 0 && cycleCnt < this.StartPointsCnt)
 				{
-					this.EndDataNo = startNo + this.StartPoints[num2] - 1;
+					this.EndDataNo = startNo + this.StartPoints[cycleCnt] - 1;
 					this.HarmEndNo = this.EndDataNo;
 				}
 				else
@@ -332,16 +325,16 @@ namespace MelviRix.Power.Base
 		{
 			if (this.StartPointsCnt > 0)
 			{
-				int num = this.StartPointsCnt - 1;
+				int lastStartIndex = this.StartPointsCnt - 1;
 				// The normal window ends one sample before the last detected cycle start.
-				this.EndDataNo = startNo + this.StartPoints[num] - 1;
-				int num2 = this.CalcCycleCnt(this.Freq, analyzeInterval);
+				this.EndDataNo = startNo + this.StartPoints[lastStartIndex] - 1;
+				int harmCycleCnt = this.CalcCycleCnt(this.Freq, analyzeInterval);
 				this.HarmEndNo = 0L;
 				// A harmonic window is set only if enough cycles were detected for the frequency
 				// band.
-				if (num2 <= num && num2 > 0)
+				if (harmCycleCnt <= lastStartIndex && harmCycleCnt > 0)
 				{
-					this.HarmEndNo = startNo + this.StartPoints[num2] - 1;
+					this.HarmEndNo = startNo + this.StartPoints[harmCycleCnt] - 1;
 				}
 			}
 			else
