@@ -45,9 +45,7 @@ namespace MelviRix.Power.Base
 				// RecordInterval is never smaller than MonitorInterval: a value equal to or below
 				// the current monitor interval is replaced by it, so with the default 1000,
 				// setting 500 stores 1000.
-				int num = value;
-				int num2 = this.monitorInterval;
-				if (num > num2)
+				if (value > this.monitorInterval)
 				{
 					this.recordInterval = value;
 				}

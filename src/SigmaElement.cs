@@ -76,29 +76,29 @@ namespace MelviRix.Power.Base
 
 		public bool CheckElement(SystemElement system, IDataProvider provider)
 		{
-			bool flag = this.IsElementValid();
+			bool isValid = this.IsElementValid();
 			try
 			{
-				if (flag && this.EAIndex >= 0)
+				if (isValid && this.EAIndex >= 0)
 				{
 					// Each assigned element must also pass its own check; the first failure stops
 					// the chain.
-					flag = system.GetElement(this.EAIndex).CheckElement(provider);
+					isValid = system.GetElement(this.EAIndex).CheckElement(provider);
 				}
-				if (flag && this.EBIndex >= 0)
+				if (isValid && this.EBIndex >= 0)
 				{
-					flag = system.GetElement(this.EBIndex).CheckElement(provider);
+					isValid = system.GetElement(this.EBIndex).CheckElement(provider);
 				}
-				if (flag && this.ECIndex >= 0)
+				if (isValid && this.ECIndex >= 0)
 				{
-					flag = system.GetElement(this.ECIndex).CheckElement(provider);
+					isValid = system.GetElement(this.ECIndex).CheckElement(provider);
 				}
 			}
 			catch
 			{
-				flag = false;
+				isValid = false;
 			}
-			return flag;
+			return isValid;
 		}
 
 		public bool CompareTo(SigmaElement e)
