@@ -133,7 +133,7 @@ namespace MelviRix.Power.Base
             if (type != WiringType.P1W1)
             {
                 ASCIIEncoding enc = new ASCIIEncoding();
-                byte[] wiringIndex = new byte[] { (byte)(int)(65 + index - 1) };              // To ASCII
+                byte[] wiringIndex = new byte[] { (byte)(65 + index - 1) };              // To ASCII
                 detailStr = "(Sigma" + enc.GetString(wiringIndex) + ")";
             }
             return returnStr + detailStr;

@@ -421,7 +421,7 @@ namespace MelviRix.Power.Base
             if (cutOffFreq > 0)
             {
                 PQAnalyzerProxy.IirFilter(inData, dataNum, sampleRate, (ushort)IIR_FILTER_TYPE.IIR_FILTER_LOWPASS,
-                    (uint)cutOffFreq, (uint)0, outData,
+                    (uint)cutOffFreq, 0u, outData,
                     filterInfo[chIndex].w[0], filterInfo[chIndex].w[1],
                     filterInfo[chIndex].x[0], filterInfo[chIndex].x[1]);
             }

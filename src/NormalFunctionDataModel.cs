@@ -41,11 +41,11 @@ namespace MelviRix.Power.Base
         /// <summary>
         /// IEC谐波模式，IPOHC起始次
         /// </summary>
-        private int ipoths = 21;
+        private int ipohcs = 21;
         /// <summary>
         /// IEC谐波模式，IPOHC结束次
         /// </summary>
-        private int ipothe = 39;
+        private int ipohce = 39;
 
         public HarmonicGroupDataModel(string name, int chIndex = 0)
         {
@@ -372,27 +372,27 @@ namespace MelviRix.Power.Base
         {
             get
             {
-                return ipoths;
+                return ipohcs;
             }
             set
             {
                 // This mirrors IPWHCStart. With the default end of 39, a request of 45 stores 39
                 // and a request of -3 stores 1.
-                if (value > ipothe)
+                if (value > ipohce)
                 {
-                    ipoths = ipothe;
+                    ipohcs = ipohce;
                 }
                 else if (value < 1)
                 {
-                    ipoths = 1;
+                    ipohcs = 1;
                 }
                 else
                 {
-                    ipoths = value;
+                    ipohcs = value;
                 }
                 if (this.ConfigChangeEvent != null)
                 {
-                    ConfigChangeEvent(HarmonicSetItem.IPOHCStart, this.IsIecMode, this.SigmaIndex, ipoths);
+                    ConfigChangeEvent(HarmonicSetItem.IPOHCStart, this.IsIecMode, this.SigmaIndex, ipohcs);
                 }
                 OnPropertyChanged("IPOHCStart");
             }
@@ -402,7 +402,7 @@ namespace MelviRix.Power.Base
         /// </summary>
         public void SetIPOHCStart(int val)
         {
-            this.ipoths = val;
+            this.ipohcs = val;
         }
         /// <summary>
         /// IEC谐波模式，IPOHC 结束谐波次数
@@ -412,23 +412,23 @@ namespace MelviRix.Power.Base
         {
             get
             {
-                return ipothe;
+                return ipohce;
             }
             set
             {
                 // The comparison with the start comes first. Because the start is normally at
                 // least 1, any request below it, including 0 or negatives, is raised to the start.
                 // For example, with start 21, a request of 5 stores 21.
-                if (value < ipoths) {
-                    ipothe = ipoths;
+                if (value < ipohcs) {
+                    ipohce = ipohcs;
                 } else if (value < 1) {
-                    ipothe = 1;
+                    ipohce = 1;
                 } else {
-                    ipothe = value;
+                    ipohce = value;
                 }
                 if (this.ConfigChangeEvent != null)
                 {
-                    ConfigChangeEvent(HarmonicSetItem.IPOHCEnd, this.IsIecMode, this.SigmaIndex, ipothe);
+                    ConfigChangeEvent(HarmonicSetItem.IPOHCEnd, this.IsIecMode, this.SigmaIndex, ipohce);
                 }
                 OnPropertyChanged("IPOHCEnd");
             }
@@ -438,7 +438,7 @@ namespace MelviRix.Power.Base
         /// </summary>
         public void SetIPOHCEnd(int val)
         {
-            this.ipothe = val;
+            this.ipohce = val;
         }
 
         /// <summary>

@@ -59,15 +59,15 @@ namespace MelviRix.LibPQAnalyzerProxy
         public static void CalcFreq(bool isFirstZero, bool isDcOff, double range, uint sampRate, double[] data, uint dataNum,
             long[] zeroPoints, ref double freq, ref int zeroCnt, ref ushort freqStatus)
         {
-            int num = (int)Math.Min(dataNum, (uint)data.Length);
-            double offset = isDcOff && num > 0 ? data.Take(num).Average() : 0.0;
+            int sampleCnt = (int)Math.Min(dataNum, (uint)data.Length);
+            double offset = isDcOff && sampleCnt > 0 ? data.Take(sampleCnt).Average() : 0.0;
             double band = Math.Abs(range) * 0.01;
             // -1 below the band, 1 above it, 0 before the signal has left it once.
             int side = 0;
             long lastSignChange = 0;
             zeroCnt = 0;
             freqStatus = 0;
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < sampleCnt; i++)
             {
                 double val = data[i] - offset;
                 if (i > 0 && (data[i - 1] - offset < 0) != (val < 0))
